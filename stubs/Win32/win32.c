@@ -32,7 +32,7 @@ static void *armedEvent = 0;
 static int pending = 0;
 static void (*setEvent)(void *) = 0;
 
-/* Called once by the managed part: sets a .NET wait handle. */
+/* Called once by the managed part, to register its function that sets a .NET wait handle. */
 void Win32Stub_SetEventCallback(void (*callback)(void *))
 {
     setEvent = callback;
