@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -17,7 +18,7 @@ namespace Control.Generic
         private static Type _global;
         private static int _handle;
         private static object _sync;
-        private static Dictionary<int, object> _clients;
+        private static IDictionary<int, object> _clients;
 
         #endregion Private Fields
 
@@ -39,7 +40,9 @@ namespace Control.Generic
 
             _handle = 0;
             _sync = new object();
-            _clients = new Dictionary<int, object>();
+            // Lookups take no lock, so the map must stay safe to read while Create or Close
+            // changes it.
+            _clients = new ConcurrentDictionary<int, object>();
         }
 
         #endregion Static Constructors
@@ -51,8 +54,8 @@ namespace Control.Generic
             object instancePath = _global.InvokeMember("GetInstancePath", BindingFlags.Public | BindingFlags.Static | BindingFlags.InvokeMethod, null, null, null);
             lock (_sync)
             {
-                // Handles wrap after 0x3F, so the range is 1..63. Close never removes the entry,
-                // so reusing a number makes Dictionary.Add throw ArgumentException.
+                // Handles wrap after 0x3F, so the range is 1..63. Close frees a number; reusing one
+                // that is still open makes Add throw ArgumentException.
                 if (_handle >= 0x3F)
                 {
                     _handle = 0;
@@ -64,15 +67,13 @@ namespace Control.Generic
                     wait = true;
                 }
                 _clients.Add(++_handle, Activator.CreateInstance(_hidStream, new object[] { instancePath, wait }));
+                return _handle;
             }
-            // Read outside the lock, so a concurrent Create could change it before it returns.
-            return _handle;
         }
 
         public static IAsyncResult BeginRead(int handle, byte[] buffer, int offset, int count, AsyncCallback callback, object state)
         {
             object instance;
-            // Lookups outside _sync are not synchronized with Create's Add.
             if (_clients.TryGetValue(handle, out instance))
             {
                 return (IAsyncResult)_hidStream.InvokeMember("BeginRead", BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, instance, new object[] { buffer, offset, count, callback, state });
@@ -98,9 +99,8 @@ namespace Control.Generic
                 object instance;
                 if (_clients.TryGetValue(handle, out instance))
                 {
-                    // The stream is closed but stays in _clients, so its handle keeps pointing at
-                    // a closed instance.
                     _hidStream.InvokeMember("Close", BindingFlags.Public | BindingFlags.Instance | BindingFlags.InvokeMethod, null, instance, null);
+                    _clients.Remove(handle);
                 }
             }
         }
