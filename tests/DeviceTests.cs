@@ -80,6 +80,13 @@ namespace Tests
             Thread.Sleep(500);
             Send(device, Report(0x40, 211));
             Assert.False(reports.TryTake(out report, 500));
+
+            // Started again, it delivers again; the read left pending at Stop took the last report.
+            notifier.Start();
+            Send(device, Report(0x80, 3));
+            Assert.True(reports.TryTake(out report, 5000));
+            Assert.Equal(3, report.Data[3]);
+            notifier.Stop();
         }
 
         [Fact]
@@ -99,6 +106,16 @@ namespace Tests
             Assert.Equal(0x80, buffer[1]);
             Assert.Equal(7, buffer[3]);
             DLL.Close(handle);
+
+            // Closed handles are free again, so numbers can wrap past 63. Notifiers of other cases
+            // hold theirs until finalized, after their threads end.
+            Thread.Sleep(500);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            for (int i = 0; i < 64; i++)
+            {
+                DLL.Close(DLL.Create(1000));
+            }
 
             Assert.Equal(0, DLL.Read(-1, buffer, buffer.Length));
             Assert.Throws<Exception>(() => DLL.BeginRead(-1, buffer, 0, buffer.Length, null, null));

@@ -63,6 +63,8 @@ namespace Control.Generic
         {
             if (!_started)
             {
+                // A source that an earlier Stop cancelled would end the new loop at once.
+                _source = new CancellationTokenSource();
                 // The thread is a foreground thread, so it can keep the process alive until Stop
                 // cancels it.
                 Thread thread = new Thread(new ThreadStart(PumpMessage)) { Name = "Base.Notifier.cs" };
@@ -75,8 +77,6 @@ namespace Control.Generic
         {
             if (_started)
             {
-                // The source is never replaced, so once Stop is called a later Start loop exits at
-                // once.
                 _source.Cancel();
                 _started = false;
             }
