@@ -36,12 +36,11 @@ namespace AutoRotation
                                      272,
                                      out hKey);
             if (err != 0) throw new Win32Exception(err, "RegOpenKeyEx error");
+            // Registry change notifications are delivered by signalling this event, which
+            // resets itself after each wait.
+            AutoResetEvent notifyEvent = new AutoResetEvent(false);
             try
             {
-                // Registry change notifications are delivered by signalling this event, which
-                // resets itself after each wait.
-                AutoResetEvent notifyEvent = new AutoResetEvent(false);
-
                 // The order matters because WaitAny returns the array index. 0 means the key
                 // changed and 1 means termination was requested.
                 WaitHandle[] handles = new WaitHandle[] { notifyEvent, _eventTerminate };
@@ -85,11 +84,13 @@ namespace AutoRotation
             }
             finally
             {
-                // The key is closed whether the loop ends normally or through an exception.
+                // The key is closed, and then the event released, whether the loop ends normally
+                // or through an exception.
                 if (hKey != IntPtr.Zero)
                 {
                     NativeMethods.RegCloseKey(hKey);
                 }
+                notifyEvent.Dispose();
             }
         }
 
@@ -126,10 +127,13 @@ namespace AutoRotation
         /// <returns>tagAR_STATE</returns>
         public tagAR_STATE GetAutoRotationState()
         {
-            // The native call overwrites this value. Its return value is ignored, so if the call
-            // fails, AR_ENABLED is returned.
+            // The native call overwrites this value. If the call fails, the state cannot be read,
+            // which is reported as AR_NOT_SUPPORTED.
             tagAR_STATE tagARObj = tagAR_STATE.AR_ENABLED;
-            NativeMethods.GetAutoRotationState(ref tagARObj);
+            if (!NativeMethods.GetAutoRotationState(ref tagARObj))
+            {
+                tagARObj = tagAR_STATE.AR_NOT_SUPPORTED;
+            }
             return tagARObj;
         }
 

@@ -36,7 +36,7 @@ namespace Pipe.Generic
 
         /// <summary>
         /// Runs on a pool thread after the write finishes. Every exception is swallowed, so a
-        /// broken pipe only drops that one message.
+        /// broken pipe only drops that one message, and the stream is still released.
         /// </summary>
         private void AsyncSend(IAsyncResult iar)
         {
@@ -50,6 +50,7 @@ namespace Pipe.Generic
             }
             catch (Exception)
             {
+                ((NamedPipeClientStream)iar.AsyncState).Dispose();
             }
         }
 
