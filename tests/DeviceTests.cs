@@ -81,10 +81,15 @@ namespace Tests
             Send(device, Report(0x40, 211));
             Assert.False(reports.TryTake(out report, 500));
 
-            // Started again, it delivers again; the read left pending at Stop took the last report.
+            // Started again, it delivers again. The report sent while stopped comes first, unless
+            // a read was left pending at Stop and took it.
             notifier.Start();
             Send(device, Report(0x80, 3));
-            Assert.True(reports.TryTake(out report, 5000));
+            do
+            {
+                Assert.True(reports.TryTake(out report, 5000));
+            }
+            while (report.Type == BaseNotifierType.Device);
             Assert.Equal(3, report.Data[3]);
             notifier.Stop();
         }
