@@ -113,7 +113,7 @@ namespace Control.Generic
                         {
                             // Each zero/failed read and each report without the 0x40 or 0x80 bit
                             // in byte 1 is dropped; the 0xC0 test adds nothing to the first two.
-                            if (DLL.EndRead(_handle, asyncResult) <= 0 || ((package[1] & 0x40) == 0 && (package[1] & 0x80) == 0 && (package[1] & 0xC0) == 0))
+                            if (DLL.EndRead(_handle, asyncResult) <= 0 || ((package[1] & (int)BaseNotifierType.Device) == 0 && (package[1] & (int)BaseNotifierType.AirMode) == 0 && (package[1] & (int)BaseNotifierType.KbFilter) == 0))
                             {
                                 break;
                             }

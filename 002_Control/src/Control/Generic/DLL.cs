@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 
 namespace Control.Generic
 {
@@ -62,7 +63,7 @@ namespace Control.Generic
                 }
                 bool wait = false;
                 // Any timeout other than -1 (infinite) tells the stream to wait.
-                if (millisecondsTimeout != -1)
+                if (millisecondsTimeout != Timeout.Infinite)
                 {
                     wait = true;
                 }

@@ -54,7 +54,7 @@ namespace DataConvert.Generic
             {
                 strEntityPart = value.Substring(strHeader.Length, nCountLenth);
                 // The reassigned value is never read again afterwards.
-                value = value.Substring(strHeader.Length + 2);
+                value = value.Substring(strHeader.Length + nCountLenth);
             }
 
             return int.Parse(strEntityPart, NumberStyles.HexNumber);
