@@ -144,8 +144,7 @@ namespace AutoRotation
         /// <returns></returns>
         public bool SetAutoRotationState(bool bAutorotate)
         {
-            bool state = NativeMethods.SetAutoRotation(bAutorotate);
-            return state;
+            return NativeMethods.SetAutoRotation(bAutorotate);
         }
 
         /// <summary>

@@ -82,30 +82,26 @@ namespace DataConvert.Generic
         /// </summary>
         internal static bool Paser_1Param_EventValue_HexStringToInt(string value, out int EventType, out int Param1)
         {
-            bool result = true;
-            var data = value;
-            string StrEvent = data.Substring(0, 6);
-            string StrParam1 = data.Substring(9, 6);
+            string StrEvent = value.Substring(0, 6);
+            string StrParam1 = value.Substring(9, 6);
 
             EventType = GetEventType_HexStringToInt(StrEvent);
             Param1 = GetEventParam_HexStringToInt(StrParam1);
-            return result;
+            return true;
         }
 
         internal static bool Paser_2Param_EventValue_HexStringToInt(string value, out int EventType, out int Param1, out int Param2)
         {
-            bool result = true;
-            var data = value;
             // Fields sit every 9 chars: 0, 9 and 18, each 6 chars wide, so the input must be at
             // least 24 chars long.
-            string StrEvent = data.Substring(0, 6);
-            string StrParam1 = data.Substring(9, 6);
-            string StrParam2 = data.Substring(18, 6);
+            string StrEvent = value.Substring(0, 6);
+            string StrParam1 = value.Substring(9, 6);
+            string StrParam2 = value.Substring(18, 6);
 
             EventType = GetEventType_HexStringToInt(StrEvent);
             Param1 = GetEventParam_HexStringToInt(StrParam1);
             Param2 = GetEventParam_HexStringToInt(StrParam2);
-            return result;
+            return true;
         }
     }
 }
