@@ -28,9 +28,9 @@ namespace AutoRotation
         /// </summary>
         private void MonitorThread()
         {
-            IntPtr autorotateKey = new IntPtr(unchecked((int)0x80000002));
+            IntPtr localMachineKey = new IntPtr(unchecked((int)0x80000002));
             IntPtr hKey;
-            int err = NativeMethods.RegOpenKeyEx(autorotateKey,
+            int err = NativeMethods.RegOpenKeyEx(localMachineKey,
                                      "Software\\Microsoft\\Windows\\Currentversion\\AutoRotation",
                                      0,
                                      272,
